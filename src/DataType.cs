@@ -25,3 +25,29 @@ public enum DOLL_SIMULATE_STATE
     FLY_DOWN,
     RELAX
 }
+
+public enum SCORE_TYPE
+{
+    DAMAGE,
+    AIR,
+    FLIP,
+    BONEBREAK,
+    VEHICLE,
+    DISMEMBER
+}
+
+public enum SHOP_TYPE
+{
+    DOLL,
+    VEHICLE,
+    KIT,
+    PROP,
+    LEVEL,
+    COIN
+}
+
+public enum MissionType
+{
+    Score,
+    ScoreWithVehicle
+}

@@ -193,10 +193,9 @@ public class DollPart : GroundDetector
             }
         }
 
-        // Stopping by name does not stop a coroutine started from an IEnumerator, so an earlier
-        // bone flash can hide the new one early.
+        // Started by name so that stopping by name ends an earlier flash.
         this.StopCoroutine("coroShowBone");
-        this.StartCoroutine(coroShowBone());
+        this.StartCoroutine("coroShowBone");
 
         //sound
         if (!PlayerPersistentData.instance.Sound)

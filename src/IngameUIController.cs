@@ -51,8 +51,11 @@ public class IngameUIController : MonoBehaviour
 
     public void WatchAdsFreeCoin()
     {
-
-        
+        UnityEngine.Events.UnityEvent eFreeCoin = new UnityEngine.Events.UnityEvent();
+        eFreeCoin.AddListener(delegate {
+            playerData.Coin += Random.Range(200, 1000);
+        });
+        UnityEngine.Object.FindObjectOfType<GOAD>().ShowRewarded(eFreeCoin);
     }
 
     /// <summary>
@@ -150,5 +153,8 @@ public class IngameUIController : MonoBehaviour
 
     public void FaceCapture()
     {
+        WebCamTexture webcam = new WebCamTexture();
+        webcam.Play();
+        gameController.ShowFace(webcam, (float)Screen.width / (float)Screen.height);
     }
 }

@@ -9,7 +9,7 @@ public class MenuMultilang : MonoBehaviour
                         lbchar, lbveh, lbkit, lbprop;
 
     /// <summary>
-    /// Every key has to be present in the pack; the kit and prop labels take each other's keys.
+    /// Every key has to be present in the pack.
     /// </summary>
     public void ChangeLanguage(JSONNode langpack)
     {
@@ -24,9 +24,9 @@ public class MenuMultilang : MonoBehaviour
 
         lbchar.text = langpack["doll"].Value;
         lbveh.text = langpack["vehicle"].Value;
-        lbkit.text = langpack["prop"].Value;
+        lbkit.text = langpack["kit"].Value;
 
-        lbprop.text = langpack["kit"].Value;
+        lbprop.text = langpack["prop"].Value;
 
     }
 }

@@ -42,7 +42,11 @@ public partial class MenuUIController
 
     public void WatchAdsFreeCoin()
     {
-        int reward = Random.Range(200, 1000);
+        UnityEngine.Events.UnityEvent eFreeCoin = new UnityEngine.Events.UnityEvent();
+        eFreeCoin.AddListener(delegate {
+            playerPersistentData.Coin += Random.Range(200, 1000);
+        });
+        UnityEngine.Object.FindObjectOfType<GOAD>().ShowRewarded(eFreeCoin);
     }
 
     public void ShowDailyLoginReward()

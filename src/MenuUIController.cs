@@ -34,6 +34,7 @@ public partial class MenuUIController : MonoBehaviour
     {
         gameFlowData = GameFlowData.instance;
         playerPersistentData = PlayerPersistentData.instance;
+        FreeUnlock();
 
         if (playerPersistentData.Sound)
             bgMusic.Play();
@@ -42,7 +43,7 @@ public partial class MenuUIController : MonoBehaviour
 
         sprSound.GetComponent<UISprite>().spriteName = (playerPersistentData.Sound) ? "btn_tieng_bat" : "btn_tieng_tat";
 
-        sprSlow.GetComponent<UISprite>().spriteName = (playerPersistentData.Slow) ? "btn_oc_sen" : "ocsen";
+        sprSlow.GetComponent<UISprite>().spriteName = (playerPersistentData.Slow) ? "btn_oc_sen" : "btn_oc_sen_tat";
 
         // Lets gameplay send the player back straight to the level list instead of the main menu.
         if (gameFlowData.loadLevelsList)
@@ -194,7 +195,6 @@ public partial class MenuUIController : MonoBehaviour
             playerPersistentData.Slow = true;
         }
 
-        // The off sprite name here is not the same as the one used in Awake.
         sprSlow.GetComponent<UISprite>().spriteName = (playerPersistentData.Slow) ? "btn_oc_sen" : "btn_oc_sen_tat";
     }
 
