@@ -31,6 +31,8 @@ public static class Program
         Engine.RegisterScene("Gameplay", Scenes.Gameplay);
         Prefabs.BuildAll();
         SceneManager.LoadScene("Menu");
+        // The scene loads at the end of the first frame; its Start calls run in the second.
+        Engine.RunFrame();
         Engine.RunFrame();
     }
 
@@ -44,6 +46,7 @@ public static class Program
             case "call":
                 object[] args = words.Length > 3 ? new[] { Arg(string.Join(" ", words.Skip(3))) } : null;
                 if (Engine.Send(Find(words[1]), words[2], args) == 0) Console.WriteLine("nothing on " + words[1] + " has " + words[2]);
+                Engine.RunFrame();
                 Engine.RunFrame();
                 break;
             case "wait":

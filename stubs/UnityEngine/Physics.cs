@@ -344,7 +344,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Pushes the moving body out along the shortest axis, takes its velocity into the box and
-        /// keeps 0.9 of the rest; returns the Collision the mover receives, then the one the still side
+        /// keeps 0.9 of the rest, turning included; returns the Collision the mover receives, then the one the still side
         /// receives.
         /// </summary>
         static Collision[] Resolve(Collider mover, Collider still, List<(Joint, float)> breaks)
@@ -363,6 +363,7 @@ namespace UnityEngine
             float into = Vector3.Dot(body.velocity, normal);
             Vector3 along = body.velocity - normal * into;
             body.velocity = along * 0.9f + (into > 0 ? normal * into : Vector3.zero);
+            body.angularVelocity *= 0.9f;
             HingeJoint hinge = body.GetComponent<HingeJoint>();
             if (hinge != null && hinge.useMotor && !hinge.broken && mover is BoxCollider box)
                 body.velocity.x = -body.angularVelocity.z * Math.Abs(box.size.y * box.transform.lossyScale.y) * 0.5f;
