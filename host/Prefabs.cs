@@ -114,7 +114,7 @@ public static class Prefabs
     // ---- vehicles ----
     static T NewVehicle<T>(int id, int price, string name, string prefix) where T : Vehicle
     {
-        T v = Go(name).AddComponent<T>();
+        T v = Go(name.Replace(" ", "")).AddComponent<T>();
         Item(v, id, price, name);
         v.prefix = prefix;
         v.breakForce = 20000;
@@ -192,7 +192,7 @@ public static class Prefabs
     // ---- kits ----
     static T NewKit<T>(int id, int price, string name, int uses) where T : Kit
     {
-        GameObject go = Go(name);
+        GameObject go = Go(name.Replace(" ", ""));
         T kit = go.AddComponent<T>();
         Item(kit, id, price, name);
         Body(go, true);
@@ -264,7 +264,7 @@ public static class Prefabs
     }
     static T NewProp<T>(int id, int price, string name) where T : Prop
     {
-        T prop = Go(name).AddComponent<T>();
+        T prop = Go(name.Replace(" ", "")).AddComponent<T>();
         Item(prop, id, price, name);
         return prop;
     }

@@ -242,7 +242,7 @@ public static class Scenes
         Add<GOAD>("GOAD", null);
         Add<GOIAP>("GOIAP", null);
 
-        GameObject cameraObject = Go("Main Camera", (Transform)null, 0, 5);
+        GameObject cameraObject = Go("MainCamera", (Transform)null, 0, 5);
         cameraObject.transform.position = new Vector3(0, 5, -10);
         cameraObject.tag = "MainCamera";
         Camera cam = cameraObject.AddComponent<Camera>();

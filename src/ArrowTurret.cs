@@ -8,12 +8,12 @@ public class ArrowTurret : Prop
   public Transform aimer;
   public Transform barrel;
   bool canAttack = true;
-  int arrowCount;
+  int arrowCount = 10;
   public float delayShoot;
 
   public void ResetObject()
   {
-    // Fires up to ten arrows per trigger; ResetObject is the only place that restores this count
+    // Fires up to ten arrows per trigger, from the first round on; ResetObject restores this count
     // and canAttack.
     arrowCount = 10;
     canAttack = true;
