@@ -92,7 +92,7 @@ public static class Scenes
         visual.doll.name = "Doll";
         visual.spawnableVehiclePrefabs = Prefabs.Vehicles.Where(v => !(v is FireworkMissile)).ToArray();
         Ground(visual.gameObject, 0, -20, 400, 4);
-        SlowTimeOnHit slow = Add<SlowTimeOnHit>("SlowTimeOnHit", visual.gameObject, -40, -14);
+        SlowTimeOnHit slow = Add<SlowTimeOnHit>("SlowTimeOnHit", visual.gameObject, -40, -11);
         Box(slow.gameObject, 2, 12, true);
         slow.menuDummy = visual.doll;
     }

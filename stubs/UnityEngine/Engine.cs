@@ -44,6 +44,7 @@ namespace UnityEngine
         {
             for (int i = 0, n = (int)Math.Round(seconds * 60); i < n; i++) RunFrame();
         }
+        /// <summary>Back to a clean engine (for tests): no objects, scenes, timers or prefs cache; Random reseeded.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects.ToList()) DestroyNow(go);
@@ -53,6 +54,7 @@ namespace UnityEngine
             gameTime = fixedTime = frameDelta = realTime = accumulator = 0; frame = fixedStep = 0;
             Time.timeScale = 1; Time.fixedDeltaTime = 0.02f;
             Physics.Reset();
+            Random.Seed(1);
             PlayerPrefs.Reload();
             UICamera.lastEventPosition = Vector2.zero;
             UnityEngine.Purchasing.GOIAP.answerPaid = false;

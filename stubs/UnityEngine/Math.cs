@@ -172,6 +172,7 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random random = new System.Random();
+        internal static void Seed(int seed) { random = new System.Random(seed); }
         /// <summary>The upper bound is excluded.</summary>
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
         /// <summary>Both bounds are included.</summary>
