@@ -268,25 +268,23 @@ public static class Prefabs
         Item(prop, id, price, name);
         return prop;
     }
-    static Prop MakeArrowTurret()
+    /// <summary>A turret: a wide trigger, an aimer turning its barrel, and what it shoots.</summary>
+    static T Turret<T>(int id, int price, string name, Object projectile, float delay) where T : Prop
     {
-        ArrowTurret turret = NewProp<ArrowTurret>(0, 100, "Arrow Turret");
+        T turret = NewProp<T>(id, price, name);
         Box(turret.gameObject, 16, 16, true);
-        turret.aimer = Go("Aimer", turret.gameObject).transform;
-        turret.barrel = Go("Barrel", turret.aimer, 1, 0).transform;
-        turret.arrowPrefab = Arrow;
-        turret.delayShoot = 0.15f;
+        Transform aimer = Go("Aimer", turret.gameObject).transform;
+        SetField(turret, "aimer", aimer);
+        SetField(turret, "barrel", Go("Barrel", aimer, 1, 0).transform);
+        SetField(turret, "arrowPrefab", projectile);
+        SetField(turret, "delayShoot", delay);
         return turret;
     }
+    static Prop MakeArrowTurret() { return Turret<ArrowTurret>(0, 100, "Arrow Turret", Arrow, 0.15f); }
     static Prop MakeBladeTurret()
     {
-        BladeTurret turret = NewProp<BladeTurret>(1, 300, "Blade Turret");
-        Box(turret.gameObject, 16, 16, true);
-        turret.aimer = Go("Aimer", turret.gameObject).transform;
-        turret.barrel = Go("Barrel", turret.aimer, 1, 0).transform;
-        turret.arrowPrefab = Blade;
+        BladeTurret turret = Turret<BladeTurret>(1, 300, "Blade Turret", Blade, 0.3f);
         turret.arrowCount = 3;
-        turret.delayShoot = 0.3f;
         return turret;
     }
     static Prop MakeBoxing()
@@ -399,17 +397,26 @@ public static class Prefabs
     }
 
     // ---- list items ----
+    /// <summary>A level or shop tile: name and price labels, icon and price-button sprites, a lock.</summary>
+    static T ListItem<T>(string name) where T : MonoBehaviour
+    {
+        GameObject go = Go(name);
+        T item = go.AddComponent<T>();
+        SetField(item, "labelName", Label("Name", go));
+        SetField(item, "labelPrice", Label("Price", go));
+        SetField(item, "sprItem", Add<UISprite>("Icon", go));
+        SetField(item, "sprPrice", Add<UISprite>("PriceButton", go));
+        SetField(item, "locker", Go("Locker", go));
+        return item;
+    }
+
     static void MakeItems()
     {
-        GameObject go = Go("LevelItem");
-        LevelItem = go.AddComponent<LevelItemUI>();
-        LevelItem.labelName = Label("Name", go);
-        LevelItem.labelPrice = Label("Price", go);
-        LevelItem.sprItem = Add<UISprite>("Icon", go);
-        LevelItem.sprPrice = Add<UISprite>("PriceButton", go);
-        LevelItem.locker = Go("Locker", go);
+        LevelItem = ListItem<LevelItemUI>("LevelItem");
+        ShopItemMenu = ListItem<ShopItemMenu>("ShopItem");
+        ShopItemUI = ListItem<ShopItemUI>("ShopItem");
 
-        go = Go("AchievementItem");
+        GameObject go = Go("AchievementItem");
         AchievementItem = go.AddComponent<AchievementItem>();
         AchievementItem.lbDesc = Label("Desc", go);
         AchievementItem.lbPrize = Label("Prize", go);
@@ -418,21 +425,5 @@ public static class Prefabs
         AchievementItem.achiButton = Add<UISprite>("Button", go);
         AchievementItem.lbButton = Label("Label", AchievementItem.achiButton.gameObject);
         AchievementItem.buttonCol = Box(AchievementItem.achiButton.gameObject, 2, 1);
-
-        go = Go("ShopItem");
-        ShopItemMenu = go.AddComponent<ShopItemMenu>();
-        ShopItemMenu.labelName = Label("Name", go);
-        ShopItemMenu.labelPrice = Label("Price", go);
-        ShopItemMenu.sprItem = Add<UISprite>("Icon", go);
-        ShopItemMenu.sprPrice = Add<UISprite>("PriceButton", go);
-        ShopItemMenu.locker = Go("Locker", go);
-
-        go = Go("ShopItem");
-        ShopItemUI = go.AddComponent<ShopItemUI>();
-        ShopItemUI.labelName = Label("Name", go);
-        ShopItemUI.labelPrice = Label("Price", go);
-        ShopItemUI.sprItem = Add<UISprite>("Icon", go);
-        ShopItemUI.sprPrice = Add<UISprite>("PriceButton", go);
-        ShopItemUI.locker = Go("Locker", go);
     }
 }

@@ -142,10 +142,8 @@ public static class Scenes
         ingame.iMultilang = lang;
 
         ingame.simulating = Go("Simulating", ingame.gameObject);
-        lang.lbScore = Label("ScoreTitle", ingame.simulating);
-        ingame.lbScore = Label("Score", ingame.simulating);
-        lang.lbBest = Label("BestTitle", ingame.simulating);
-        ingame.lbBest = Label("Best", ingame.simulating);
+        (lang.lbScore, ingame.lbScore) = Pair("Score", ingame.simulating);
+        (lang.lbBest, ingame.lbBest) = Pair("Best", ingame.simulating);
 
         PowerBar bar = Add<PowerBar>("PowerBar", ingame.simulating);
         ingame.pBar = bar;
@@ -188,20 +186,13 @@ public static class Scenes
         EndgameUIController end = ingame.endgame.AddComponent<EndgameUIController>();
         ingame.endgameController = end;
         lang.lbComplete = Label("Title", ingame.endgame);
-        lang.lbcoins = Label("CoinTitle", ingame.endgame);
-        end.coin = Label("Coin", ingame.endgame);
-        lang.lbdamage = Label("DamageTitle", ingame.endgame);
-        end.damage = Label("Damage", ingame.endgame);
-        lang.lbair = Label("AirTitle", ingame.endgame);
-        end.air = Label("Air", ingame.endgame);
-        lang.lbflip = Label("FlipTitle", ingame.endgame);
-        end.flip = Label("Flip", ingame.endgame);
-        lang.lbbone = Label("BoneTitle", ingame.endgame);
-        end.bone = Label("Bone", ingame.endgame);
-        lang.lbvehicle = Label("VehicleTitle", ingame.endgame);
-        end.vehicle = Label("Vehicle", ingame.endgame);
-        lang.lbdis = Label("DismemberTitle", ingame.endgame);
-        end.dismember = Label("Dismember", ingame.endgame);
+        (lang.lbcoins, end.coin) = Pair("Coin", ingame.endgame);
+        (lang.lbdamage, end.damage) = Pair("Damage", ingame.endgame);
+        (lang.lbair, end.air) = Pair("Air", ingame.endgame);
+        (lang.lbflip, end.flip) = Pair("Flip", ingame.endgame);
+        (lang.lbbone, end.bone) = Pair("Bone", ingame.endgame);
+        (lang.lbvehicle, end.vehicle) = Pair("Vehicle", ingame.endgame);
+        (lang.lbdis, end.dismember) = Pair("Dismember", ingame.endgame);
         end.x2Group = Go("X2", ingame.endgame, 0, 0, false);
         end.moreCoin = Label("MoreCoin", end.x2Group);
         end.x2Button = Add<TweenScale>("Button", end.x2Group);
@@ -275,6 +266,12 @@ public static class Scenes
         gc.rateDialog = rate;
         gc.ingameShopUI = shop;
         gc.lbCount = count;
+    }
+
+    /// <summary>A title label "&lt;name&gt;Title" and its value label "&lt;name&gt;".</summary>
+    static (UILabel, UILabel) Pair(string name, GameObject parent)
+    {
+        return (Label(name + "Title", parent), Label(name, parent));
     }
 
     static UILabel Caption(GameObject button) { return button.transform.GetChild(0).GetComponent<UILabel>(); }

@@ -21,8 +21,7 @@ public class DontGoThroughThings : MonoBehaviour
     {
         Vector3 movement = myRigidbody.position - previousPosition;
         RaycastHit hitInfo;
-        // A kinematic body is placed by the game, not moved by physics, so it is let through.
-        if (!myRigidbody.isKinematic && movement.magnitude > 0f
+        if (movement.magnitude > 0f
             && Physics.Raycast(previousPosition, movement, out hitInfo, movement.magnitude, layerMask.value)
             && !hitInfo.collider.isTrigger)
         {
