@@ -450,10 +450,8 @@ namespace UnityEngine
         public static float time { get { return Engine.inFixed ? Engine.fixedTime : Engine.gameTime; } }
         public static float deltaTime { get { return Engine.inFixed ? fixedDeltaTime : Engine.frameDelta; } }
         public static float unscaledDeltaTime { get { return 1f / 60f; } }
-        public static float realtimeSinceStartup { get { return Engine.realTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get { return Engine.frame; } }
     }
 
     public enum KeyCode { None, D, E, R, S }
