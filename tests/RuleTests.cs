@@ -158,6 +158,17 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void APurchaseTakesCoinsOnlyWhenTheyCoverThePrice()
+    {
+        Start("Coin", "299", "DailyReward", "2099:1:1:0");
+        Assert.False(PlayerPersistentData.instance.checkBuy(300));
+        Assert.Equal(299, Coin);
+        Assert.True(PlayerPersistentData.instance.checkBuy(299));
+        Assert.Equal(0, Coin);
+        Assert.Equal("0", Text("ShopCoin/Coin"));
+    }
+
+    [Fact]
     public void SlowTimeIsSkippedWhenSwitchedOffAndNeverEndsAPause()
     {
         Start("DailyReward", "2099:1:1:0");
