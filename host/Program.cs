@@ -44,8 +44,18 @@ public static class Program
         switch (words[0])
         {
             case "call":
+                // A click reaches only an active object, and one with colliders (its own or its children's)
+                // only while one of them is on.
+                GameObject target = Find(words[1]);
+                Collider[] colliders = target.transform.Cast<Transform>().Append(target.transform)
+                    .SelectMany(t => t.GetComponents<Collider>()).ToArray();
+                if (!target.activeInHierarchy || colliders.Length > 0 && !colliders.Any(c => c.enabled && c.gameObject.activeInHierarchy))
+                {
+                    Console.WriteLine(words[1] + " cannot be pressed now");
+                    break;
+                }
                 object[] args = words.Length > 3 ? new[] { Arg(string.Join(" ", words.Skip(3))) } : null;
-                if (Engine.Send(Find(words[1]), words[2], args) == 0) Console.WriteLine("nothing on " + words[1] + " has " + words[2]);
+                if (Engine.Send(target, words[2], args) == 0) Console.WriteLine("nothing on " + words[1] + " has " + words[2]);
                 Engine.RunFrame();
                 Engine.RunFrame();
                 break;

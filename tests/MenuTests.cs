@@ -133,7 +133,8 @@ public class MenuTests : GameTest
         Assert.Equal(500, Coin);
         Assert.Equal("50:2", Saved("achie0"));
         Assert.Equal("Completed", Text(grid + "0/Button/Label"));
-        Call(grid + "0", "TakePrize");
+        Call(grid + "1", "TakePrize");
+        Assert.Equal("25000/100000", Text(grid + "1/Button/Label"));
         Assert.Equal(500, Coin);
 
         Call("MenuUI", "HideAchie");
