@@ -162,7 +162,7 @@ public static class Prefabs
     static Vehicle MakeUFO()
     {
         UFO v = NewVehicle<UFO>(3, 600, "UFO", "UFO");
-        VehiclePart(v, "Saucer", null, 0, -1.5f, 4f, 0.6f, 5).AddComponent<AudioSource>();
+        VehiclePart(v, "Saucer", null, 0, -1.5f, 4f, 1.5f, 5).AddComponent<AudioSource>();
         v.flyForce = 50000;
         v.flyTime = 3;
         return v;
@@ -380,11 +380,14 @@ public static class Prefabs
         level.price = price;
         level.levelName = name;
         level.xBound = new Vector2(-30, 250);
-        level.yBound = new Vector2(-2, 60);
+        level.yBound = new Vector2(-2, 200);
         level.noVehicleSpawn = Go("NoVehicleSpawn", root, 0, 2.8f).transform;
         level.vehicleSpawn = Go("VehicleSpawn", root, 0, 2.8f).transform;
         if (mission != null) level.specialUnlock = mission;
         Ground(root, 110, -2.5f, 300, 5);
+        // A wall at each end of the playing area, as high as it.
+        foreach (float x in new[] { level.xBound.x - 5, level.xBound.y + 5 })
+            Ground(root, x, level.yBound.y / 2, 10, level.yBound.y).name = "Wall";
         foreach (float x in new[] { 14f, 30f })
         {
             GameObject placer = Go("PropPlacer", root, x, 3);

@@ -267,6 +267,10 @@ public class GameplayTests : GameTest
         Call(Bar, "readyDismount");
         Assert.Equal(GAMESTATE.PREGAME_READY, Game.State);
         Assert.False(Active("Level0(Clone)/PropPlacer"));
+        // The turret's arrows push the doll back against the level's left wall, and the round ends.
+        Dismount(0.5f);
+        WaitForEnd(20);
+        Assert.Equal(GAMESTATE.POSTGAME, Game.State);
         Call("GameController", "resetSimulate");
         ArrowTurret again = Object.FindObjectOfType<ArrowTurret>();
         Assert.False(turret);
