@@ -36,7 +36,7 @@ public class Bomb : Kit
 
         // Adds the relative and own speed, then truncates to an int before comparing with
         // triggerForce.
-        int force = (int)(collision.relativeVelocity.magnitude + collision.rigidbody.velocity.magnitude);
+        int force = (int)(collision.relativeVelocity.magnitude + rigidbody.velocity.magnitude);
         if (force > triggerForce)
         {
             BlowUp();

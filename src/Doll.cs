@@ -441,7 +441,7 @@ public class Doll : InstantiateObject
             Rigidbody r = null;
             foreach (Collider c in colls)
             {
-                if (c.GetComponent<DollPart>() == null)
+                if (c.GetComponent<DollPart>() == null && c.attachedRigidbody != null)
                 {
                     r = c.attachedRigidbody;
                     break;
@@ -580,6 +580,7 @@ public class Doll : InstantiateObject
         {
             return;
         }
+        scream.pitch = pitch;
         scream.Play();
     }
 
@@ -628,7 +629,7 @@ public class Doll : InstantiateObject
         {
             c = DOLL_SIMULATE_STATE.RELAX;
         }
-        else if (nearVehicle && (holdVehicle || holderJoints.Count != 0))
+        else if (nearVehicle && holdVehicle)
         {
             //hold vehicle
             c = DOLL_SIMULATE_STATE.ON_VEHICLE;

@@ -40,7 +40,10 @@ public class Explosive : MonoBehaviour
 
 			// A doll is pushed only once, through its hip, so a blast catching many parts won't
 			// stack impulses.
-			if (item.gameObject.GetComponent<DollPart>() != null && !addedForce) {
+			if (item.gameObject.GetComponent<DollPart>() != null) {
+				if (addedForce) {
+					continue;
+				}
 				addedForce = true;
 				item.gameObject.GetComponent<DollPart>().doll.NoVelocity();
 				DollPart hip = item.gameObject.GetComponent<DollPart>().doll.getPart("Hip");

@@ -338,7 +338,8 @@ public class GameController : MonoBehaviour {
         currentDoll.eject();
     }
     public void UseKit() {
-        // Needs a kit. The button hides once no uses remain.
+        // Does nothing without a kit. The button hides once no uses remain.
+        if (currentKit == null) return;
         int remain = currentKit.useKit();
         useKitButton.SetActive(remain > 0);
     }

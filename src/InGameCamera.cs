@@ -125,10 +125,10 @@ public class IngameCamera : MonoBehaviour
             // Zoom grows with the planar lag between the doll and the camera; with a lag of 10 the
             // size is origin * (1 + 10 * 0.2) = 3 * origin.
             _newOrtho = (_originOrtho) * (1 + ((Vector2)(dollTarget.position - _newPosition)).magnitude * _zoom);
-            _newOrtho = Mathf.Clamp(_newOrtho * .70f, 0, maxZoom);
+            _newOrtho = Mathf.Clamp(_newOrtho * .70f + 3.5f, 0, maxZoom);
 
-            // The 3.5 is added after damping, so the smallest size is 3.5, not 0.
-            this.OrthoSize = Mathf.SmoothDamp(this.OrthoSize, _newOrtho, ref _orthoVelocity, _time) + 3.5f;
+            // The 3.5 is added to the target before damping, so the smallest size is 3.5, not 0.
+            this.OrthoSize = Mathf.SmoothDamp(this.OrthoSize, _newOrtho, ref _orthoVelocity, _time);
         }
 
     }

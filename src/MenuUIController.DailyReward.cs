@@ -37,7 +37,7 @@ public partial class MenuUIController
 
     public void OpenGift()
     {
-        ShowDailyLoginReward();
+        CheckDaily();
     }
 
     public void WatchAdsFreeCoin()

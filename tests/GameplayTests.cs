@@ -200,6 +200,8 @@ public class GameplayTests : GameTest
     {
         Open(0);
         Game.createVehicle(0);
+        // A static collider with no body beside the hands: the holders pass it for the vehicle.
+        Find("Level0(Clone)/Saw").transform.position = new Vector3(-2.6f, 3.6f, 0);
         Dismount(0.5f);
         Assert.True(Game.currentVehicle.GetComponentsInChildren<HingeJoint>().All(h => h.useMotor));
         Assert.Equal(2, Doll.GetComponentsInChildren<FixedJoint>().Length);
@@ -240,6 +242,17 @@ public class GameplayTests : GameTest
         Assert.Null(Object.FindObjectOfType<Bomb>());
         Assert.False(Active(Ui + "GroupBottomSimulating/UseKit"));
         Assert.True(Field<float>(Game.iCamera, "_shakeStrength") > 0);
+
+        // A bomb that meets ground with no body goes off with its own speed.
+        Call("GameController", "resetSimulate");
+        Game.createKit(0);
+        Dismount(0.5f);
+        Wait(0.2f);
+        Vector3 at = Object.FindObjectOfType<Bomb>().transform.position;
+        Build.Box(Build.Go("Rock", (Transform)null, at.x, at.y), 1, 1).gameObject.AddComponent<Ground>();
+        Wait(0.1f);
+        Assert.Null(Object.FindObjectOfType<Bomb>());
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -344,6 +357,8 @@ public class GameplayTests : GameTest
     public void TheCameraFollowsTheDollFramesThePlacersAndShakes()
     {
         Open(0);
+        Wait(1);
+        Assert.Equal(10.5f, Camera.main.orthographicSize, 1);
         Dismount(0.6f);
         Wait(1);
         Transform cam = Game.iCamera.transform;

@@ -38,6 +38,9 @@ public class MenuTests : GameTest
         Assert.Equal(300, Coin);
         Assert.Equal(Today(3), Saved("DailyReward"));
         Assert.True(Active("MenuUI/MenuPanel"));
+        Call("MenuUI", "OpenGift");
+        Call("MenuUI/LoginRewardPanel/Day3", "ClickItem");
+        Assert.Equal(300, Coin);
 
         Restart();
         Assert.False(Active("MenuUI/LoginRewardPanel"));

@@ -56,4 +56,18 @@ public class TrapTests : GameTest
         Assert.True((near - away).magnitude > 0.5f, trap + ": " + near + " against " + away);
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void ABlastThatCatchesManyPartsPushesTheDollOnce()
+    {
+        Start("DailyReward", "2099:1:1:0");
+        Play(1);
+        Dismount(0.5f);
+        Wait(0.5f);
+        Explosive barrel = Find("Level1(Clone)/Barrel").GetComponent<Explosive>();
+        barrel.transform.position = Doll.getPart("Hip").transform.position - new Vector3(1, 1, 0);
+        barrel.BlowUp();
+        Vector3 momentum = Doll.GetComponentsInChildren<DollPart>().Aggregate(Vector3.zero, (sum, p) => sum + p.rigidbody.velocity * p.rigidbody.mass);
+        Assert.Equal(barrel.blowForce, momentum.magnitude, 1);
+    }
 }
