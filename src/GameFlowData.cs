@@ -5,10 +5,8 @@ using SimpleJSON;
 /// Singleton kept across scenes: the prefab pools, the level chosen in the menu, the language pack
 /// and the achievements.
 /// </summary>
-public class GameFlowData : MonoBehaviour
+public class GameFlowData : PersistentSingleton<GameFlowData>
 {
-    public static GameFlowData instance;
-
     public Doll[] dollPoolPrefab;
     public Vehicle[] vehiclePoolPrefab;
     public Kit[] kitPoolPrefab;
@@ -23,15 +21,8 @@ public class GameFlowData : MonoBehaviour
 
     void Awake()
     {
-        // A second copy, made when the menu loads again, removes itself and the first one stays.
-        if (instance == null)
+        if (!KeepFirst())
         {
-            instance = this;
-            DontDestroyOnLoad(gameObject);
-        }
-        else
-        {
-            Destroy(gameObject);
             return;
         }
         selectedLangpack = JSON.Parse(Resources.Load<TextAsset>("langpack_en").text);

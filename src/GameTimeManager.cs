@@ -6,25 +6,15 @@ using UnityEngine;
 /// Singleton kept across scenes that sets normal, stopped and slow time and tells listeners the new
 /// time scale.
 /// </summary>
-public class GameTimeManager : MonoBehaviour
+public class GameTimeManager : PersistentSingleton<GameTimeManager>
 {
-    public static GameTimeManager instance;
-
     public event Action<float> OnGameTimeChange;
 
     Coroutine slowing;
 
     void Awake()
     {
-        if (instance == null)
-        {
-            instance = this;
-            DontDestroyOnLoad(gameObject);
-        }
-        else
-        {
-            Destroy(gameObject);
-        }
+        KeepFirst();
     }
 
     void setTime(float timeScale)

@@ -4,21 +4,11 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// Singleton kept across scenes that loads the menu and gameplay scenes.
 /// </summary>
-public class LoadUIAsync : MonoBehaviour
+public class LoadUIAsync : PersistentSingleton<LoadUIAsync>
 {
-    public static LoadUIAsync instance;
-
     void Awake()
     {
-        if (instance == null)
-        {
-            instance = this;
-            DontDestroyOnLoad(gameObject);
-        }
-        else
-        {
-            Destroy(gameObject);
-        }
+        KeepFirst();
     }
 
     public void LoadMenu()

@@ -5,23 +5,13 @@ using UnityEngine;
 /// Singleton kept across scenes over the player's saved state: settings, coins, the daily reward,
 /// owned items and best scores, all in PlayerPrefs.
 /// </summary>
-public class PlayerPersistentData : MonoBehaviour
+public class PlayerPersistentData : PersistentSingleton<PlayerPersistentData>
 {
-    public static PlayerPersistentData instance;
-
     public event Action<int> OnCoinChange;
 
     void Awake()
     {
-        if (instance == null)
-        {
-            instance = this;
-            DontDestroyOnLoad(gameObject);
-        }
-        else
-        {
-            Destroy(gameObject);
-        }
+        KeepFirst();
     }
 
     public bool Sound
