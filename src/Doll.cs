@@ -808,7 +808,7 @@ public class Doll : InstantiateObject
         return parts[partName];
     }
 
-    public void IngnoreCollider(Collider c)
+    public void IgnoreCollider(Collider c)
     {
         foreach (DollPart part in parts.Values)
         {

@@ -10,7 +10,7 @@ public class DollPart : GroundDetector
 
     private List<SpriteRenderer> listSprite;
     //doll parts
-    private GameObject boneSpite;
+    private GameObject boneSprite;
     public HingeJoint partHingeJoint;
     //audio
     private AudioSource hitAudio;
@@ -61,7 +61,7 @@ public class DollPart : GroundDetector
                 }
                 else
                 {
-                    boneSpite = sr.gameObject;
+                    boneSprite = sr.gameObject;
                 }
             }
         }
@@ -210,10 +210,10 @@ public class DollPart : GroundDetector
 
     IEnumerator coroShowBone()
     {
-        boneSpite.gameObject.SetActive(true);
+        boneSprite.gameObject.SetActive(true);
         yield return new WaitForSeconds(boneShowTime);
 
-        boneSpite.gameObject.SetActive(false);
+        boneSprite.gameObject.SetActive(false);
     }
 
     public void showHit()
@@ -277,7 +277,7 @@ public class DollPart : GroundDetector
 
     public void IgnoreCollider(Collider c)
     {
-        doll.IngnoreCollider(c);
+        doll.IgnoreCollider(c);
     }
 
     public void ChangePitch(float pitch)

@@ -15,7 +15,7 @@ public class GameParticlesManager : MonoBehaviour {
     public GameObject explodeParticle;
     public GameObject exploSmallParticle;
 
-	private List<GameObject> instantiatedPaticles;
+	private List<GameObject> instantiatedParticles;
 
     void Awake() {
         if (instance == null) {
@@ -23,19 +23,19 @@ public class GameParticlesManager : MonoBehaviour {
         } else {
             Destroy(gameObject);
         }
-        instantiatedPaticles = new List<GameObject>();
+        instantiatedParticles = new List<GameObject>();
     }
 
 	public void ResetParticles() {
         // Coroutines stop first, so none spawns or destroys a particle after the list is cleared.
         // Entries that were already destroyed compare equal to null.
         StopAllCoroutines();
-		foreach(GameObject particle in instantiatedPaticles) {
+		foreach(GameObject particle in instantiatedParticles) {
 			if (particle != null) {
 				Destroy(particle);
 			}
 		}
-		instantiatedPaticles.Clear();
+		instantiatedParticles.Clear();
 	}
 
     public void showTearParticle(GameObject particle, DollPart part) {
@@ -64,13 +64,13 @@ public class GameParticlesManager : MonoBehaviour {
     }
     IEnumerator coroShowParticle(GameObject particle, Vector3 position, Vector3 euler, Transform parent, float aliveTime) {
         var par = Instantiate(particle, position, Quaternion.Euler(euler));
-			instantiatedPaticles.Add(par);
+			instantiatedParticles.Add(par);
         // A null parent leaves the particle in world space.
         par.transform.parent = parent;
         yield return new WaitForSeconds(aliveTime);
 			// The particle is removed from the list before it is destroyed, so the list holds only
 			// live particles.
-			instantiatedPaticles.Remove(par);
+			instantiatedParticles.Remove(par);
         Destroy(par);
     }
 

@@ -67,11 +67,11 @@ public class GroundDetector : MonoBehaviour
     /// Depth-first search; the shared checked list stops cycles and repeat visits, and a detector
     /// already in the list returns false.
     /// </summary>
-    public bool CheckForGrounded(List<GroundDetector> listChekedGD)
+    public bool CheckForGrounded(List<GroundDetector> listCheckedGD)
     {
-        if (!listChekedGD.Contains(this))
+        if (!listCheckedGD.Contains(this))
         {
-            listChekedGD.Add(this);
+            listCheckedGD.Add(this);
 
             if (touchGround)
             {
@@ -80,7 +80,7 @@ public class GroundDetector : MonoBehaviour
 
             foreach (GroundDetector gd in listNext)
             {
-                if (gd.CheckForGrounded(listChekedGD))
+                if (gd.CheckForGrounded(listCheckedGD))
                 {
                     return true;
                 }
@@ -88,9 +88,9 @@ public class GroundDetector : MonoBehaviour
 
             if (colliding != null)
             {
-                if (!listChekedGD.Contains(colliding))
+                if (!listCheckedGD.Contains(colliding))
                 {
-                    if (colliding.CheckForGrounded(listChekedGD))
+                    if (colliding.CheckForGrounded(listCheckedGD))
                     {
                         return true;
                     }

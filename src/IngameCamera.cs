@@ -87,7 +87,7 @@ public class IngameCamera : MonoBehaviour
                 boundSize.x = maxX - minX;
                 boundSize.y = maxY - minY;
                 float num0 = 0f;
-                Vector3 newPostion = new Vector3((minX + maxX) * 0.5f, (maxY + minY) * 0.5f, -10);
+                Vector3 newPosition = new Vector3((minX + maxX) * 0.5f, (maxY + minY) * 0.5f, -10);
                 // Height counts for more than width per unit (1.5 against 0.85); for example a 20
                 // by 10 box gives 20 * 0.85 * 1.5 = 25.5.
                 float targetOrthoSize = (boundSize.x > boundSize.y ? boundSize.x * 0.85f : boundSize.y * 1.5f) * 1.5f;
@@ -98,7 +98,7 @@ public class IngameCamera : MonoBehaviour
                 }
                 this.cam.orthographicSize = Mathf.SmoothDamp(this.cam.orthographicSize, targetOrthoSize, ref num0, CameraSmoothTime * Time.timeScale, 300);
 
-                cam.transform.position = Vector3.SmoothDamp(cam.transform.position, newPostion, ref vel, CameraSmoothTime * Time.timeScale, 900);
+                cam.transform.position = Vector3.SmoothDamp(cam.transform.position, newPosition, ref vel, CameraSmoothTime * Time.timeScale, 900);
             }
         }
         else

@@ -17,14 +17,14 @@ public class IngameShopUI : MonoBehaviour
     public UIGrid grid;
     public UILabel lbBanner;
 
-    private PropPlacer placerProccessing;
+    private PropPlacer placerProcessing;
     public ShopItemUI shopItemUIPrefab;
     public GameObject dialog;
 
 
     private string iString;
     private int iPrice;
-    private ShopItemUI iProccessing;
+    private ShopItemUI iProcessing;
 
 
     private void Awake() {
@@ -37,9 +37,9 @@ public class IngameShopUI : MonoBehaviour
     /// <summary>
     /// Items are added to the grid without clearing it, so hide must run between two showings.
     /// </summary>
-    public void showList(SHOP_TYPE t, PropPlacer placerProccessing) {
+    public void showList(SHOP_TYPE t, PropPlacer placerProcessing) {
         dialog.SetActive(true);
-        this.placerProccessing = placerProccessing;
+        this.placerProcessing = placerProcessing;
 
         this.t = t;
         InstantiateObject[] targetData = null;
@@ -90,7 +90,7 @@ public class IngameShopUI : MonoBehaviour
         if (!ShopCoinUI.instance.CheckEnoughCoin(price)) return;
         iString = itemString;
         iPrice = price;
-        iProccessing = shopItemUI;
+        iProcessing = shopItemUI;
         unlock();
     }
 
@@ -102,7 +102,7 @@ public class IngameShopUI : MonoBehaviour
     /// Buys the item stored by the last showUnlockDiaglog call.
     /// </summary>
     public void unlock() {
-        unlockItem(iString, iPrice, iProccessing);
+        unlockItem(iString, iPrice, iProcessing);
         hideUnlockDiaglog();
     }
 
@@ -130,7 +130,7 @@ public class IngameShopUI : MonoBehaviour
             gameController.createKit(id);
                 break;
             case SHOP_TYPE.PROP:
-            gameController.placeProp(id, placerProccessing);
+            gameController.placeProp(id, placerProcessing);
                 break;
         }
 

@@ -114,14 +114,14 @@ public class MenuShopUI : MonoBehaviour {
 
     private string iString;
     private int iPrice;
-    private ShopItemMenu iProccessing;
+    private ShopItemMenu iProcessing;
 
     public void showUnlockDiaglog(string itemString, int price, ShopItemMenu shopItemUI)
     {
         if (ShopCoinUI.instance.CheckEnoughCoin(price))
         {
             iPrice = price;
-            iProccessing = shopItemUI;
+            iProcessing = shopItemUI;
             iString = itemString;
             unlock();
         }
@@ -129,7 +129,7 @@ public class MenuShopUI : MonoBehaviour {
 
     public void unlock()
     {
-        unlockItem(iString, iPrice, iProccessing);
+        unlockItem(iString, iPrice, iProcessing);
     }
 
     private void unlockItem(string itemString, int price, ShopItemMenu shopItemUI)

@@ -18,7 +18,7 @@ public partial class MenuUIController : MonoBehaviour
     private string mString;
 
     private int mPrice;
-    private LevelItemUI mProccessing;
+    private LevelItemUI mProcessing;
 
     public AudioSource bgMusic;
 
@@ -127,7 +127,7 @@ public partial class MenuUIController : MonoBehaviour
     {
         if (ShopCoinUI.instance.CheckEnoughCoin(price))
         {
-            mProccessing = levelItemUI;
+            mProcessing = levelItemUI;
             mString = mapString;
             mPrice = price;
             unlock();
@@ -140,7 +140,7 @@ public partial class MenuUIController : MonoBehaviour
 
     public void unlock()
     {
-        unlockItem(mString, mPrice, mProccessing);
+        unlockItem(mString, mPrice, mProcessing);
         HideConfirmUnlock();
     }
 

@@ -52,7 +52,7 @@ public class VehiclePart : GroundDetector
                     hitAudio.Play();
     }
 
-    public void setVehiclePart(float breakForce, float breakeTorque, Vehicle v)
+    public void setVehiclePart(float breakForce, float breakTorque, Vehicle v)
 	{
 		vehicle = v;
         listSprite = new List<SpriteRenderer>();
@@ -73,7 +73,7 @@ public class VehiclePart : GroundDetector
         if (partJoint != null)
         {
             partJoint.breakForce = breakForce;
-            partJoint.breakTorque = breakeTorque;
+            partJoint.breakTorque = breakTorque;
             
         }
 
