@@ -127,8 +127,8 @@ public class Doll : InstantiateObject
     /// </summary>
     void Awake()
     {
-        Rigidbody[] parts = GetComponentsInChildren<Rigidbody>();
-        foreach (Rigidbody p in parts)
+        Rigidbody[] bodies = GetComponentsInChildren<Rigidbody>();
+        foreach (Rigidbody p in bodies)
         {
             // Keeps the ragdoll in the XY plane: no Z movement and spin only around Z.
             p.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY;
@@ -449,17 +449,16 @@ public class Doll : InstantiateObject
             }
             if (r != null)
             {
-                FixedJoint v = t.parent.gameObject.AddComponent<FixedJoint>();
-                v.anchor = t.localPosition;
-                v.connectedBody = r;
+                FixedJoint joint = t.parent.gameObject.AddComponent<FixedJoint>();
+                joint.anchor = t.localPosition;
+                joint.connectedBody = r;
                 // One value is used for both break torque and break force, scaled by the vehicle's
                 // holdMultiple.
                 var breakTorque = holderBreakForce * holdingVehicle.holdMultiple;
-                v.breakTorque = breakTorque;
-                v.breakForce = breakTorque;
-                holderJoints.Add(v);
-                v.enablePreprocessing = false;
-                v.enablePreprocessing = false;
+                joint.breakTorque = breakTorque;
+                joint.breakForce = breakTorque;
+                holderJoints.Add(joint);
+                joint.enablePreprocessing = false;
                 onVehicle = true;
             }
         }

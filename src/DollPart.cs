@@ -250,12 +250,12 @@ public class DollPart : GroundDetector
         {
             return;
         }
-        JointSpring tempPart = new JointSpring();
-        tempPart.spring = springForce;
-        tempPart.damper = damper;
-        tempPart.targetPosition = angle;
+        JointSpring spring = new JointSpring();
+        spring.spring = springForce;
+        spring.damper = damper;
+        spring.targetPosition = angle;
 
-        partHingeJoint.spring = tempPart;
+        partHingeJoint.spring = spring;
         partHingeJoint.useSpring = true;
     }
 
@@ -265,13 +265,13 @@ public class DollPart : GroundDetector
         {
             return;
         }
-        JointSpring tempPart = new JointSpring();
-        tempPart.spring = springForce;
-        tempPart.damper = damper;
+        JointSpring spring = new JointSpring();
+        spring.spring = springForce;
+        spring.damper = damper;
         // Target is the current angle, so the joint stiffens where it is instead of moving.
-        tempPart.targetPosition = partHingeJoint.angle;
+        spring.targetPosition = partHingeJoint.angle;
 
-        partHingeJoint.spring = tempPart;
+        partHingeJoint.spring = spring;
         partHingeJoint.useSpring = true;
     }
 

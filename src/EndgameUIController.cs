@@ -12,7 +12,7 @@ public class EndgameUIController : MonoBehaviour
     public UILabel coin, damage, air, flip, bone, vehicle, dismember, moreCoin;
     private Coroutine cRunAnimated = null;
     private int coinEarnedAmount = 0;
-    private int scoreCeilValue = 15000;
+    private int coinCeilValue = 15000;
     public GameObject x2Group;
     public TweenScale x2Button;
     public TweenAlpha highScoreBonus;
@@ -42,8 +42,8 @@ public class EndgameUIController : MonoBehaviour
 
         // Past 15000 coins the payout becomes 15000 plus a random 11 to 999, since the int Range
         // excludes its upper bound.
-        if (coinEarnedAmount > scoreCeilValue) {
-            coinEarnedAmount = scoreCeilValue + Random.Range(11, 1000);
+        if (coinEarnedAmount > coinCeilValue) {
+            coinEarnedAmount = coinCeilValue + Random.Range(11, 1000);
         }
 
         if (bestScore) {

@@ -31,9 +31,9 @@ public class Explosive : MonoBehaviour
 
 	public void BlowUp()
 	{
-		Collider[] c = Physics.OverlapSphere(transform.position, blowRadius);
+		Collider[] colliders = Physics.OverlapSphere(transform.position, blowRadius);
 		bool addedForce = false;
-		foreach (Collider item in c) {
+		foreach (Collider item in colliders) {
 			if (item.gameObject == gameObject) {
 				continue;
 			}
@@ -51,9 +51,9 @@ public class Explosive : MonoBehaviour
 			} else if (item.attachedRigidbody != null) {
 				item.attachedRigidbody.AddForce((item.gameObject.transform.position - transform.position).normalized * blowForce, ForceMode.Impulse);
 			} else if (item.transform.parent != null && item.transform.parent.GetComponent<Rigidbody>() != null) {
-				Rigidbody a = item.transform.parent.GetComponent<Rigidbody>();
-				Debug.Log(a.name);
-				a.AddForce((a.position - transform.position).normalized * blowForce, ForceMode.Impulse);
+				Rigidbody parentBody = item.transform.parent.GetComponent<Rigidbody>();
+				Debug.Log(parentBody.name);
+				parentBody.AddForce((parentBody.position - transform.position).normalized * blowForce, ForceMode.Impulse);
 			}
 		}
 

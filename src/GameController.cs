@@ -229,8 +229,8 @@ public class GameController : MonoBehaviour {
         if (t == null) {
             return;
         }
-        GroundDetector[] ground = t.GetComponentsInChildren<GroundDetector>();
-        foreach (GroundDetector gd in ground) {
+        GroundDetector[] detectors = t.GetComponentsInChildren<GroundDetector>();
+        foreach (GroundDetector gd in detectors) {
             if (gd.transform.parent != null) {
                 GroundDetector parent = gd.transform.parent.GetComponent<GroundDetector>();
                 if (parent != null) {

@@ -12,7 +12,7 @@ public class IngameShopUI : MonoBehaviour
     private GameController gameController;
     
 
-    private SHOP_TYPE t;
+    private SHOP_TYPE shopType;
 
     public UIGrid grid;
     public UILabel lbBanner;
@@ -37,13 +37,13 @@ public class IngameShopUI : MonoBehaviour
     /// <summary>
     /// Items are added to the grid without clearing it, so hide must run between two showings.
     /// </summary>
-    public void showList(SHOP_TYPE t, PropPlacer placerProcessing) {
+    public void showList(SHOP_TYPE shopType, PropPlacer placerProcessing) {
         dialog.SetActive(true);
         this.placerProcessing = placerProcessing;
 
-        this.t = t;
+        this.shopType = shopType;
         InstantiateObject[] targetData = null;
-        switch (t) {
+        switch (shopType) {
             case SHOP_TYPE.DOLL:
             lbBanner.text = gameFlowData.selectedLangpack["selectdoll"].Value;
             targetData = GameFlowData.instance.dollPoolPrefab;
@@ -66,14 +66,14 @@ public class IngameShopUI : MonoBehaviour
         if (targetData == null) return;
         // Every type except DOLL gets a leading entry with id -1 and price 0, which ShopItemUI
         // always shows unlocked.
-        if (t != SHOP_TYPE.DOLL) {
+        if (shopType != SHOP_TYPE.DOLL) {
             ShopItemUI itNone = Instantiate<ShopItemUI>(shopItemUIPrefab, grid.transform);
-            itNone.setItem(-1, gameFlowData.selectedLangpack["none"].Value, 0, this.t, this);
+            itNone.setItem(-1, gameFlowData.selectedLangpack["none"].Value, 0, this.shopType, this);
             itNone.transform.localScale = Vector3.one;
         }
         foreach (InstantiateObject item in targetData) {
             ShopItemUI shopItemUI = Instantiate<ShopItemUI>(shopItemUIPrefab, grid.transform);
-            shopItemUI.setItem(item.id, item.itemName, item.price, this.t, this);
+            shopItemUI.setItem(item.id, item.itemName, item.price, this.shopType, this);
             shopItemUI.transform.localScale = Vector3.one;
         }
 
@@ -118,8 +118,8 @@ public class IngameShopUI : MonoBehaviour
     /// PROP places at the placer given to the last showList call. Every type then closes and
     /// empties the dialog.
     /// </summary>
-    public void useItem(int id, SHOP_TYPE t) {
-        switch (t) {
+    public void useItem(int id, SHOP_TYPE shopType) {
+        switch (shopType) {
             case SHOP_TYPE.DOLL:
             gameController.createDoll(id);
                 break;

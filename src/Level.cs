@@ -49,29 +49,29 @@ public class Level : MonoBehaviour
 		{
 			placer.ResetProp();
 		}
-		foreach (Arrow _arrow in FindObjectsOfType<Arrow>())
+		foreach (Arrow arrow in FindObjectsOfType<Arrow>())
 		{
-			Destroy(_arrow.gameObject);
+			Destroy(arrow.gameObject);
 		}
-		foreach (ExplodingBlade _eb in FindObjectsOfType<ExplodingBlade>())
+		foreach (ExplodingBlade blade in FindObjectsOfType<ExplodingBlade>())
 		{
-			Destroy(_eb.gameObject);
+			Destroy(blade.gameObject);
 		}
-        foreach (ArrowTurret _arrowt in FindObjectsOfType<ArrowTurret>())
+        foreach (ArrowTurret arrowTurret in FindObjectsOfType<ArrowTurret>())
         {
-            _arrowt.ResetObject();
+            arrowTurret.ResetObject();
         }
-        foreach (ArrowShower _arrowShower in FindObjectsOfType<ArrowShower>())
+        foreach (ArrowShower arrowShower in FindObjectsOfType<ArrowShower>())
 		{
-			_arrowShower.allowShoot();
+			arrowShower.allowShoot();
 		}
-		foreach (BladeTurret _bt in FindObjectsOfType<BladeTurret>())
+		foreach (BladeTurret bladeTurret in FindObjectsOfType<BladeTurret>())
 		{
-			_bt.allowShoot();
+			bladeTurret.allowShoot();
 		}
-		foreach (Boxing _b in FindObjectsOfType<Boxing>())
+		foreach (Boxing boxing in FindObjectsOfType<Boxing>())
 		{
-			_b.ResetBoxing();
+			boxing.ResetBoxing();
 		}
 	}
 

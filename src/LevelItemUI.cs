@@ -35,11 +35,11 @@ public class LevelItemUI : MonoBehaviour
         this.menuUI = menuUI;
 
 
-        string s = "level" + id;
+        string spName = "level" + id;
         // ID 999 uses the startlevel sprite instead of level999.
-        if (id == 999) s = "startlevel";
+        if (id == 999) spName = "startlevel";
 
-        sprItem.spriteName = s;
+        sprItem.spriteName = spName;
         sprItem.MakePixelPerfect();
 
         // Sprites taller than 120 px are scaled down to 120 keeping their proportions. For

@@ -4,7 +4,7 @@ public class MenuShopUI : MonoBehaviour {
     private GameFlowData gameFlowData;
     private PlayerPersistentData playerPersistentData;
 
-    private SHOP_TYPE t;
+    private SHOP_TYPE shopType;
 
     public UIGrid grid;
     public ShopItemMenu shopItemUIPrefab;
@@ -64,40 +64,40 @@ public class MenuShopUI : MonoBehaviour {
         }
     }
 
-    private void showList(SHOP_TYPE t)
+    private void showList(SHOP_TYPE shopType)
     {
         menuPanel.SetActive(false);
         shopdialog.SetActive(true);
 
-        this.t = t;
+        this.shopType = shopType;
 
-        InstantiateObject[] inss = null;
+        InstantiateObject[] targetData = null;
 
-        switch (t)
+        switch (shopType)
         {
             case SHOP_TYPE.DOLL:
-                inss = GameFlowData.instance.dollPoolPrefab;
+                targetData = GameFlowData.instance.dollPoolPrefab;
                 break;
             case SHOP_TYPE.VEHICLE:
-                inss = GameFlowData.instance.vehiclePoolPrefab;
+                targetData = GameFlowData.instance.vehiclePoolPrefab;
                 break;
             case SHOP_TYPE.KIT:
-                inss = GameFlowData.instance.kitPoolPrefab;
+                targetData = GameFlowData.instance.kitPoolPrefab;
                 break;
             case SHOP_TYPE.PROP:
-                inss = GameFlowData.instance.propPoolPrefab;
+                targetData = GameFlowData.instance.propPoolPrefab;
                 break;
             default:
                 break;
         }
-        if (inss == null) { return; }
+        if (targetData == null) { return; }
 
-        foreach (InstantiateObject ins in inss)
+        foreach (InstantiateObject item in targetData)
         {
             // Items with price zero do not appear in the shop.
-            if (ins.price == 0) { continue; }
+            if (item.price == 0) { continue; }
             ShopItemMenu itemUI = Instantiate<ShopItemMenu>(shopItemUIPrefab, grid.transform);
-            itemUI.setItem(ins.id, ins.itemName, ins.price, t, this);
+            itemUI.setItem(item.id, item.itemName, item.price, shopType, this);
             itemUI.transform.localScale = Vector3.one;
         }
         // Waits one frame before the grid is laid out, because Destroy in ClearGrid takes effect

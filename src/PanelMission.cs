@@ -35,27 +35,27 @@ public class PanelMission : MonoBehaviour
                 break;
         }               
 
-        string ms = GameFlowData.instance.selectedLangpack["rewardtext"].Value + ":";
+        string rewardText = GameFlowData.instance.selectedLangpack["rewardtext"].Value + ":";
 
         if (instObj != null) {
-            foreach (InstantiateObject i in instObj) {
+            foreach (InstantiateObject item in instObj) {
                 // With no matching id, only the "rewardtext:" prefix is shown.
-                if (i.id == um.unlockSID) {
-                    ms += i.itemName;
+                if (item.id == um.unlockSID) {
+                    rewardText += item.itemName;
                 }
             }
         } else if (levelObj != null) {
-            foreach (Level l in levelObj) {
-                if (l.levelID == um.unlockSID) {
+            foreach (Level level in levelObj) {
+                if (level.levelID == um.unlockSID) {
                     // Level names get a leading space, item names don't.
-                    ms += " " + l.levelName;
+                    rewardText += " " + level.levelName;
                 }
             }
         } else {
             // For COIN, unlockSID is shown as the coin amount.
-            ms += um.unlockSID + " " + GameFlowData.instance.selectedLangpack["coinamount"].Value;
+            rewardText += um.unlockSID + " " + GameFlowData.instance.selectedLangpack["coinamount"].Value;
         }
-        lbReward.text = ms;
+        lbReward.text = rewardText;
 
         if (um.doneMission) {
             lbReward.color = new Color32(50, 187, 143, 255);

@@ -12,7 +12,7 @@ public class ShopItemMenu : MonoBehaviour
     public UISprite sprPrice;
     public GameObject locker;
 
-    private SHOP_TYPE t;
+    private SHOP_TYPE shopType;
 
     private MenuShopUI shopUI;
 
@@ -21,7 +21,7 @@ public class ShopItemMenu : MonoBehaviour
     /// <summary>
     /// Must run before the item is clicked, because it sets playerPersistentData and itemString.
     /// </summary>
-    public void setItem(int id, string name, int price, SHOP_TYPE t, MenuShopUI ingameShopUI)
+    public void setItem(int id, string name, int price, SHOP_TYPE shopType, MenuShopUI shopUI)
     {
         playerPersistentData = PlayerPersistentData.instance;
 
@@ -30,10 +30,10 @@ public class ShopItemMenu : MonoBehaviour
         labelName.text = name;
         labelPrice.text = price + string.Empty;
 
-        this.t = t;
-        shopUI = ingameShopUI;
+        this.shopType = shopType;
+        this.shopUI = shopUI;
         string spName = string.Empty;
-        switch (t)
+        switch (shopType)
         {
             case SHOP_TYPE.DOLL:
                 spName = "doll";
@@ -55,7 +55,7 @@ public class ShopItemMenu : MonoBehaviour
         sprItem.spriteName = (spName);
         sprItem.MakePixelPerfect();
 
-        itemString = t + string.Empty + id;
+        itemString = shopType + string.Empty + id;
         // Id -1 is always shown as unlocked and is never hooked up to coin updates.
         if (this.id == -1)
         {

@@ -15,7 +15,7 @@ public class ShopItemUI : MonoBehaviour
 
     public GameObject locker;
 
-    private SHOP_TYPE t;
+    private SHOP_TYPE shopType;
     private IngameShopUI ingameShopUI;
 
     private string itemString = string.Empty;
@@ -23,41 +23,41 @@ public class ShopItemUI : MonoBehaviour
     /// <summary>
     /// Each call adds another OnCoinChange handler, so call it once per instance.
     /// </summary>
-    public void setItem(int id, string name, int price, SHOP_TYPE t, IngameShopUI ingameShopUI) {
+    public void setItem(int id, string name, int price, SHOP_TYPE shopType, IngameShopUI ingameShopUI) {
         playerPersistentData = PlayerPersistentData.instance; 
 
         this.id = id;
         this.price = price;
         this.labelName.text = name;
         this.labelPrice.text = price + "";
-        this.t = t;
+        this.shopType = shopType;
         this.ingameShopUI = ingameShopUI;
 
-        string s = string.Empty;
-        switch (t)
+        string spName = string.Empty;
+        switch (shopType)
         {
             case SHOP_TYPE.DOLL:
-                s = "doll";
+                spName = "doll";
                 break;
             case SHOP_TYPE.VEHICLE:
-                s = "vehicle";
+                spName = "vehicle";
                 break;
             case SHOP_TYPE.KIT:
-                s = "kit";
+                spName = "kit";
                 break;
             case SHOP_TYPE.PROP:
-                s = "prop";
+                spName = "prop";
                 break;
         }
 
         // Sprite name is the type prefix plus the id, e.g. vehicle3.
-        s = s + id;
+        spName = spName + id;
 
-        sprItem.spriteName = s;
+        sprItem.spriteName = spName;
         sprItem.MakePixelPerfect();
 
         // The ownership key is the enum name plus the id, e.g. KIT2.
-        itemString = t.ToString() + string.Empty + id;
+        itemString = shopType.ToString() + string.Empty + id;
 
         // The id -1 entry has no lock, keeps its price colour unset and never subscribes to coin
         // changes.
@@ -109,7 +109,7 @@ public class ShopItemUI : MonoBehaviour
         // An owned item is applied straight away, anything else goes to purchase.
         if (playerPersistentData.hasShopItem(itemString, id))
         {
-            ingameShopUI.useItem(id, t);
+            ingameShopUI.useItem(id, shopType);
         }
         else
         {
