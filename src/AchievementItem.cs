@@ -41,7 +41,7 @@ public class AchievementItem : MonoBehaviour
 
         // A full bar is 384 px wide, so 3 of 4 gives 288. Clamping keeps counts past the target at
         // full width.
-        float percent = Mathf.Clamp(((float)gAchie.currentPlayingAmount) / ((float)gAchie.achieAmount), 0f, 1f);
+        float percent = Mathf.Clamp((float)gAchie.currentPlayingAmount / gAchie.achieAmount, 0f, 1f);
         prog.width = Mathf.RoundToInt(percent * 384);
         transform.localScale = Vector3.one;
     }

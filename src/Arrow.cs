@@ -33,8 +33,7 @@ public class Arrow : GroundDetector
   {
     if (!flying) return;
 
-    if (flying)
-      transform.position += shootVector * speed * Time.deltaTime;
+    transform.position += shootVector * speed * Time.deltaTime;
 
     // The raycast probes 1 unit ahead for static geometry, since a collider with no rigidbody may
     // not raise a trigger event here.

@@ -18,9 +18,7 @@ public class ArrowShower : MonoBehaviour {
     void OnTriggerEnter(Collider other)
     {
         // The component check turns into a bool through Unity's object-to-bool conversion.
-        bool condition = other.gameObject.GetComponent<DollPart>();
-
-        if (condition && canAttack)
+        if (other.gameObject.GetComponent<DollPart>() && canAttack)
         {
             // Fires only once until Level.ResetLevel calls allowShoot.
             canAttack = false;
@@ -35,12 +33,12 @@ public class ArrowShower : MonoBehaviour {
         // about z.
         for (int i = 0; i < arrowCount; i++)
         {
-            Arrow arrow1 = Instantiate(arrowPrefab, transform.position + transform.right * Random.Range(-shootRange, shootRange), Quaternion.Euler(transform.eulerAngles + new Vector3(0, 0, 90))) as Arrow;
+            Arrow arrow1 = Instantiate(arrowPrefab, transform.position + transform.right * Random.Range(-shootRange, shootRange), Quaternion.Euler(transform.eulerAngles + new Vector3(0, 0, 90)));
             // Arrows are parented to the shower, so they move with it.
             arrow1.transform.parent = transform;
             arrow1.shoot();
 
-            Arrow arrow2 = Instantiate(arrowPrefab, transform.position + transform.right * Random.Range(-shootRange, shootRange), Quaternion.Euler(transform.eulerAngles + new Vector3(0, 0, 90))) as Arrow;
+            Arrow arrow2 = Instantiate(arrowPrefab, transform.position + transform.right * Random.Range(-shootRange, shootRange), Quaternion.Euler(transform.eulerAngles + new Vector3(0, 0, 90)));
             arrow2.transform.parent = transform;
             arrow2.shoot();
             yield return new WaitForSeconds(delay);

@@ -437,7 +437,7 @@ public class Doll : InstantiateObject
     {
         foreach (Transform t in Holders)
         {
-            Collider[] colls = Physics.OverlapSphere(t.transform.position, 2f);
+            Collider[] colls = Physics.OverlapSphere(t.position, 2f);
             Rigidbody r = null;
             foreach (Collider c in colls)
             {
@@ -843,11 +843,11 @@ public class Doll : InstantiateObject
     {
         if (image == null)
         {
-            dollCustomFace.gameObject.SetActive(false);
+            dollCustomFace.SetActive(false);
         }
         else
         {
-            dollCustomFace.gameObject.SetActive(true);
+            dollCustomFace.SetActive(true);
         }
 
         dollFace.texture = image;

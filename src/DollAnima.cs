@@ -30,8 +30,7 @@ public class DollAnima : MonoBehaviour
 
     public void playPose(string poseName, int index)
     {
-        string anima_state = poseName + string.Empty + index;
-        anima.Play(anima_state);
+        anima.Play(poseName + index);
     }
 
     /// <summary>

@@ -90,8 +90,8 @@ public class DollPart : GroundDetector
         if (partHingeJoint != null)
         {
             //add break force to joints
-            partHingeJoint.breakForce = (float)jointBreakForce;
-            partHingeJoint.breakTorque = (float)jointBreakForce;
+            partHingeJoint.breakForce = jointBreakForce;
+            partHingeJoint.breakTorque = jointBreakForce;
         }
         //set color and layer orders
         foreach (SpriteRenderer sr in listSprite)
@@ -210,10 +210,10 @@ public class DollPart : GroundDetector
 
     IEnumerator coroShowBone()
     {
-        boneSprite.gameObject.SetActive(true);
+        boneSprite.SetActive(true);
         yield return new WaitForSeconds(boneShowTime);
 
-        boneSprite.gameObject.SetActive(false);
+        boneSprite.SetActive(false);
     }
 
     public void showHit()

@@ -126,7 +126,7 @@ public class EndgameUIController : MonoBehaviour
 
         eEarnX2.AddListener(delegate {
             PlayerPersistentData.instance.Coin += coinEarnedAmount;
-            x2Group.gameObject.SetActive(false);
+            x2Group.SetActive(false);
         });
 
         UnityEngine.Object.FindObjectOfType<GOAD>().ShowRewarded(eEarnX2);

@@ -26,10 +26,7 @@ public class ExplodingBlade : Explosive
             return;
         }
 
-        if (flying)
-        {
-            transform.position += shootVector * speed * Time.deltaTime;
-        }
+        transform.position += shootVector * speed * Time.deltaTime;
         // get a ray forward
         if (Physics.Raycast(transform.position, shootVector, out hitR, 1f))
         {

@@ -129,7 +129,7 @@ public class IngameUIController : MonoBehaviour
 			var score = gameController.score;
 			// The breakdown is passed in the order show expects: total, damage, air, flip, bone,
 			// vehicle, dismember.
-			endgameController.show (score.totalScore, score.damageScore, score.airScore, score.flipScore, score.boneBreakScore, score.vehicleScore, score.dismemberScore);;
+			endgameController.show (score.totalScore, score.damageScore, score.airScore, score.flipScore, score.boneBreakScore, score.vehicleScore, score.dismemberScore);
 			// This runs after show has stored a possible new best, so lbBest already includes this
 			// run.
 			ShowScore (gameController.score.totalScore);

@@ -126,7 +126,7 @@ public class UnlockMission
 	/// share one count.
 	/// </summary>
 	string prefKey { get { return "UnlockMission:" + unlockType + ":" + unlockSID; } }
-	string itemString { get { return unlockType.ToString() + string.Empty + unlockSID; } }
+	string itemString { get { return unlockType.ToString() + unlockSID; } }
 
 	public bool hasItemUnlocked
 	{

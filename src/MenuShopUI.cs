@@ -52,7 +52,7 @@ public class MenuShopUI : MonoBehaviour {
     }
 
     public GameObject[] buttonsCategory;
-    Color selectColor = (Color)new Color32(255, 255, 255, 255);
+    Color selectColor = new Color32(255, 255, 255, 255);
     private void SetButton(int id)
     {
         for (int i = 0; i < buttonsCategory.Length; i++)

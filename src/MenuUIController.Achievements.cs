@@ -19,7 +19,7 @@ public partial class MenuUIController
         int maxAchie = gameFlowData.achievementPool.Length;
         // Rounded percentage, for example 7 of 20 gives 35; with an empty pool this divides by
         // zero.
-        int per = Mathf.RoundToInt((float)100 * achievedAmount / maxAchie);
+        int per = Mathf.RoundToInt(100f * achievedAmount / maxAchie);
 
         if (gridAchie.transform.childCount == 0)
         {
@@ -51,7 +51,7 @@ public partial class MenuUIController
     {
         int achievedAmount = gameFlowData.CountComplete();
         int maxAchie = gameFlowData.achievementPool.Length;
-        int per = Mathf.RoundToInt((float)100 * achievedAmount / maxAchie);
+        int per = Mathf.RoundToInt(100f * achievedAmount / maxAchie);
         comptetedStats.text = string.Format("{0}/{1} ({2}%)" + gameFlowData.selectedLangpack["achievementsearned"].Value, achievedAmount, maxAchie, per);
         completedAmount.width = (int)(8.2f * per);
         for (int i = 0; i < gameFlowData.achievementPool.Length; i++)

@@ -24,7 +24,7 @@ public partial class MenuUIController
         // Only dates before today count, so a second visit on the same day shows nothing.
         if (dayLoad < dayNow)
         {
-            order = ++order;
+            order++;
             checkOrder = order;
             // Order goes back to 0 once it reaches 6, so the cycle has six slots; with the stored
             // order 5 the next slot is 0.
@@ -51,12 +51,11 @@ public partial class MenuUIController
 
     public void ShowDailyLoginReward()
     {
-        int order = checkOrder;
         // listReward needs at least checkOrder + 1 entries, and at least as many as listLoginItem.
-        checkCoin = listReward[order];
+        checkCoin = listReward[checkOrder];
         for (int i = 0; i < listLoginItem.Length; i++)
         {
-            listLoginItem[i].setItem(listReward[i], i, order);
+            listLoginItem[i].setItem(listReward[i], i, checkOrder);
         }
         menuPanel.SetActive(false);
         loginRewardPanel.SetActive(true);
@@ -67,8 +66,8 @@ public partial class MenuUIController
         playerPersistentData.Coin += checkCoin;
         // Stores today's date with the slot just claimed, so the next claim is possible only on a
         // later day.
-        string nextDay = System.DateTime.Now.Year + ":" + System.DateTime.Now.Month + ":" + (System.DateTime.Now.Day) + ":" + checkOrder;
-        playerPersistentData.DailyReward = (nextDay);
+        string nextDay = System.DateTime.Now.Year + ":" + System.DateTime.Now.Month + ":" + System.DateTime.Now.Day + ":" + checkOrder;
+        playerPersistentData.DailyReward = nextDay;
         HideDailyPanel();
     }
 

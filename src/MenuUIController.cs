@@ -41,9 +41,9 @@ public partial class MenuUIController : MonoBehaviour
         else
             bgMusic.Stop();
 
-        sprSound.GetComponent<UISprite>().spriteName = (playerPersistentData.Sound) ? "btn_tieng_bat" : "btn_tieng_tat";
+        sprSound.spriteName = (playerPersistentData.Sound) ? "btn_tieng_bat" : "btn_tieng_tat";
 
-        sprSlow.GetComponent<UISprite>().spriteName = (playerPersistentData.Slow) ? "btn_oc_sen" : "btn_oc_sen_tat";
+        sprSlow.spriteName = (playerPersistentData.Slow) ? "btn_oc_sen" : "btn_oc_sen_tat";
 
         // Lets gameplay send the player back straight to the level list instead of the main menu.
         if (gameFlowData.loadLevelsList)
@@ -176,7 +176,7 @@ public partial class MenuUIController : MonoBehaviour
             playerPersistentData.Sound = true;
         }
 
-        sprSound.GetComponent<UISprite>().spriteName = (playerPersistentData.Sound) ? "btn_tieng_bat" : "btn_tieng_tat";
+        sprSound.spriteName = (playerPersistentData.Sound) ? "btn_tieng_bat" : "btn_tieng_tat";
 
         if (playerPersistentData.Sound)
             bgMusic.Play();
@@ -195,7 +195,7 @@ public partial class MenuUIController : MonoBehaviour
             playerPersistentData.Slow = true;
         }
 
-        sprSlow.GetComponent<UISprite>().spriteName = (playerPersistentData.Slow) ? "btn_oc_sen" : "btn_oc_sen_tat";
+        sprSlow.spriteName = (playerPersistentData.Slow) ? "btn_oc_sen" : "btn_oc_sen_tat";
     }
 
     public void Share()

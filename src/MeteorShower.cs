@@ -24,7 +24,7 @@ public class MeteorShower : MonoBehaviour {
 		}
 
         Vector3 pos = new Vector3(transform.position.x + Random.Range(boundLeft, boundRight), transform.position.y, 0);
-        GameObject meteor = Instantiate(meteorPrefab, pos, Quaternion.identity) as GameObject;
+        GameObject meteor = Instantiate(meteorPrefab, pos, Quaternion.identity);
         // Scale is random between 0.75 and 1.
         meteor.transform.localScale = Random.Range(0.75f, 1f) * Vector3.one;
 	}

@@ -27,7 +27,7 @@ public class PinWheel : Kit {
 
     IEnumerator coroLaunch()
     {
-        fan.gameObject.SetActive(true);
+        fan.SetActive(true);
         float time = 0;
         while (time < launchDuration)
         {
@@ -35,6 +35,6 @@ public class PinWheel : Kit {
             time += Time.deltaTime;
             yield return new WaitForFixedUpdate();
         }
-        fan.gameObject.SetActive(false);
+        fan.SetActive(false);
     }
 }

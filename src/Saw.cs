@@ -25,7 +25,7 @@ public class Saw : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		rotator.transform.eulerAngles += new Vector3(0, 0, rotateSide * rotateSpeed * Time.deltaTime);
+		rotator.eulerAngles += new Vector3(0, 0, rotateSide * rotateSpeed * Time.deltaTime);
 	}
 
 	private void OnCollisionEnter(Collision collision)

@@ -52,10 +52,10 @@ public class ShopItemMenu : MonoBehaviour
         }
         // The sprite name is the type prefix plus the id, for example "vehicle3".
         spName += id;
-        sprItem.spriteName = (spName);
+        sprItem.spriteName = spName;
         sprItem.MakePixelPerfect();
 
-        itemString = shopType + string.Empty + id;
+        itemString = shopType.ToString() + id;
         // Id -1 is always shown as unlocked and is never hooked up to coin updates.
         if (this.id == -1)
         {

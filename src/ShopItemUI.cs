@@ -57,7 +57,7 @@ public class ShopItemUI : MonoBehaviour
         sprItem.MakePixelPerfect();
 
         // The ownership key is the enum name plus the id, e.g. KIT2.
-        itemString = shopType.ToString() + string.Empty + id;
+        itemString = shopType.ToString() + id;
 
         // The id -1 entry has no lock, keeps its price colour unset and never subscribes to coin
         // changes.

@@ -40,8 +40,7 @@ public class Vehicle : InstantiateObject
             VehiclePart partScript = null;
             if (bodyPart.gameObject.name.Contains("Wheel"))
             {
-                VehicleWheel wheelBodyPart = bodyPart.gameObject.AddComponent<VehicleWheel>();
-                partScript = wheelBodyPart;
+                partScript = bodyPart.gameObject.AddComponent<VehicleWheel>();
             }
             else
             {
@@ -52,7 +51,7 @@ public class Vehicle : InstantiateObject
 
             // Every part needs vehicleAudioPrefab with a hit source at child 0 and a crash source
             // at child 1.
-            GameObject audioComponent = Instantiate(vehicleAudioPrefab, partScript.transform) as GameObject;
+            GameObject audioComponent = Instantiate(vehicleAudioPrefab, partScript.transform);
 
             partScript.setAudioComponent(audioComponent);
         }
