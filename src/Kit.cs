@@ -7,7 +7,7 @@ public class Kit : InstantiateObject
 
     public string partToAttach;
 
-    public Vector3 localAttachPosition = new Vector3(0, 0, 0);
+    public Vector3 localAttachPosition = Vector3.zero;
  
     
     public Rigidbody rigidbody;

@@ -44,7 +44,7 @@ public partial class MenuUIController
         }
         // Brings the scroll view back to the top each time the panel opens.
         scrollViewAchie.transform.localPosition = Vector3.zero;
-        scrollViewAchie.panel.clipOffset = new Vector2(0, 0);
+        scrollViewAchie.panel.clipOffset = Vector2.zero;
     }
 
     public void UpdateAchie()
