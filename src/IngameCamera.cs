@@ -71,11 +71,11 @@ public class IngameCamera : MonoBehaviour
             // size to fit.
             if (loadedPropPlacers.Count == 1)
             {
-                float num0 = 0f;
+                float sizeVelocity = 0f;
                 // The damping velocity is a fresh local each step, so SmoothDamp carries no
                 // momentum between frames; the tiny smooth time makes it close to a snap.
                 cam.transform.position = Vector3.SmoothDamp(cam.transform.position, loadedPropPlacers[0].position - new Vector3(0, 0, 10), ref vel, CameraSmoothTime * Time.timeScale, 600);
-                cam.orthographicSize = Mathf.SmoothDamp(this.cam.orthographicSize, 50, ref num0, CameraSmoothTime * Time.timeScale, 300);
+                cam.orthographicSize = Mathf.SmoothDamp(this.cam.orthographicSize, 50, ref sizeVelocity, CameraSmoothTime * Time.timeScale, 300);
             }
             else
             {
@@ -86,7 +86,7 @@ public class IngameCamera : MonoBehaviour
                 Vector2 boundSize;
                 boundSize.x = maxX - minX;
                 boundSize.y = maxY - minY;
-                float num0 = 0f;
+                float sizeVelocity = 0f;
                 Vector3 newPosition = new Vector3((minX + maxX) * 0.5f, (maxY + minY) * 0.5f, -10);
                 // Height counts for more than width per unit (1.5 against 0.85); for example a 20
                 // by 10 box gives 20 * 0.85 * 1.5 = 25.5.
@@ -96,7 +96,7 @@ public class IngameCamera : MonoBehaviour
                 {
                     targetOrthoSize = 25;
                 }
-                this.cam.orthographicSize = Mathf.SmoothDamp(this.cam.orthographicSize, targetOrthoSize, ref num0, CameraSmoothTime * Time.timeScale, 300);
+                this.cam.orthographicSize = Mathf.SmoothDamp(this.cam.orthographicSize, targetOrthoSize, ref sizeVelocity, CameraSmoothTime * Time.timeScale, 300);
 
                 cam.transform.position = Vector3.SmoothDamp(cam.transform.position, newPosition, ref vel, CameraSmoothTime * Time.timeScale, 900);
             }
