@@ -25,7 +25,6 @@ public class Arrow : GroundDetector
     arrowAudio.playOnAwake = false;
   }
 
-  // Update is called once per frame
   RaycastHit hitR;
   Vector3 shootVector;
 
