@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 21: each prop and level trap acts on the doll that passes it.</summary>
+/// <summary>Each prop and level trap acts on the doll that passes it.</summary>
 public class TrapTests : GameTest
 {
     static readonly string[] LevelTraps = { "ArrowShower", "Saw", "Barrel", "Piston", "MeteorShower" };
